@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using HumanoidEditor;
 using StandIn;
 using UnityEditor;
 using UnityEngine;
@@ -80,5 +81,21 @@ static class Program
 		Step(hero, "Click EXIT");
 		Console.WriteLine($"Open windows: {Host.Windows.Count}");
 		Console.WriteLine("Saved prefab: src/HeroTall.prefab");
+
+		Console.WriteLine("== A script edits the character Runner through HumanoidEditorRuntime");
+		var runner = Host.ImportHumanoid("Runner");
+		PrintChanges(runner);
+		HumanoidEditorRuntime.TestLog();
+		HumanoidEditorRuntime.SetCharacter(runner, 2);
+		HumanoidEditorRuntime.SetHeight(0.9f);
+		HumanoidEditorRuntime.SetHeadSize(1.2f);
+		HumanoidEditorRuntime.SetThighsSize(1.3f);
+		HumanoidEditorRuntime.SetLegsLength(0.8f);
+		HumanoidEditorRuntime.SetFeetSize(1.1f);
+		HumanoidEditorRuntime.SetPairedJoints(Host.Find(runner, "Breast_L").gameObject, Host.Find(runner, "Breast_R").gameObject);
+		HumanoidEditorRuntime.SetBreastScale(1.4f);
+		HumanoidEditorRuntime.SetCustom1Joint(Host.Find(runner, "Tail").gameObject);
+		HumanoidEditorRuntime.SetCustom1Scale(2f);
+		PrintChanges(runner);
 	}
 }

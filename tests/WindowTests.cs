@@ -51,7 +51,7 @@ public class WindowTests
 		return model;
 	}
 
-	static Vector3 Along(int axis, float along, float across)
+	internal static Vector3 Along(int axis, float along, float across)
 	{
 		var v = new[] { across, across, across };
 		v[axis] = along;

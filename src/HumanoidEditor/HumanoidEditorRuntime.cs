@@ -17,8 +17,8 @@ namespace HumanoidEditor
 		static float custom2XRot;
 		static float customZRot;
 		static float custom2ZRot;
-		static float thighsScale;
-		static float legsLength;
+		static float thighsScale = 1;
+		static float legsLength = 1;
 		static Transform custom1;
 		static Transform custom2;
 		static Transform custom3;
@@ -65,10 +65,9 @@ namespace HumanoidEditor
 				return;
 			}
 			children = model.GetComponentsInChildren<Transform>();
-			// The scaled root is taken as the hips' grandparent, so the rig needs at least two
-			// levels above the hips. SetHeight scales this transform, which carries the whole
-			// skeleton.
-			root = modelAnim.GetBoneTransform(HumanBodyBones.Hips).parent.parent;
+			// The scaled root is taken as the hips' parent. SetHeight scales this transform, which
+			// carries the whole skeleton.
+			root = modelAnim.GetBoneTransform(HumanBodyBones.Hips).parent;
 			// The root's starting height is recorded before any scaling is applied.
 			offsetInit = root.localPosition.y;
 			jaw = modelAnim.GetBoneTransform(HumanBodyBones.Jaw);
@@ -100,6 +99,14 @@ namespace HumanoidEditor
 			custom2XRot = custom2.eulerAngles.x;
 			custom2ZRot = custom2.eulerAngles.z;
 			breastRPos = custom2.localPosition;
+		}
+		public static void SetCustom1Joint(GameObject c3)
+		{
+			custom3 = c3.transform;
+		}
+		public static void SetCustom2Joint(GameObject c4)
+		{
+			custom4 = c4.transform;
 		}
 		public static void SetHeight(float scale)
 		{
