@@ -60,6 +60,9 @@ static class Program
 		Host.Set("Custom joint 3", Host.Find(hero, "Tail"));
 		Host.Set("Custom Z", 1.8f);
 		Step(hero, "Assign custom joint 3 and scale it");
+		Host.Set("Skinned mesh:", Host.Find(hero, "Armature").gameObject);
+		Step(hero, "Drop Armature, which has no skinned mesh, into the first skinned mesh field");
+		Step(hero, "Repaint");
 		Host.Set("Skinned mesh:", Host.Find(hero, "Body").gameObject);
 		Step(hero, "Drop Body into the first skinned mesh field");
 		Host.Set("Smile", 40f);

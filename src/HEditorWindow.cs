@@ -323,15 +323,14 @@ public class HEditorWindow : EditorWindow
 				if (!bodySkin) {
 
 					bodySkin = bodyMesh.GetComponent<SkinnedMeshRenderer>();
-					if ((bool)bodySkin)
+					if ((bool)bodySkin) {
 						bodySkinMesh = bodySkin.sharedMesh;
-					else
-						return;
 					
-					// The weight array starts at zero and is written back to the renderer on every
-					// draw. Opening a mesh here therefore sets all of its blend shape weights to
-					// 0.
-					shape = new float[bodySkinMesh.blendShapeCount];
+						// The weight array starts at zero and is written back to the renderer on every
+						// draw. Opening a mesh here therefore sets all of its blend shape weights to
+						// 0.
+						shape = new float[bodySkinMesh.blendShapeCount];
+					}
 				}
 
 				// A mesh with no blend shapes clears both fields. The object field then shows

@@ -162,6 +162,21 @@ public class WindowTests
 	}
 
 	[Fact]
+	public void AnObjectWithNoSkinnedMeshInTheFirstFieldIsRefusedWithoutLockingTheWindow()
+	{
+		var body = Host.Find(Edit(Instance(Host.ImportHumanoid("Hero")), "Y UP"), "Body").GetComponent<SkinnedMeshRenderer>();
+		Pass(("Skinned mesh:", new GameObject("Rock")));
+		Pass();
+		Pass();
+		Assert.True(Shows("No blendshapes found on this object."));
+		Assert.Equal(3, Host.Drawn.Count(c => c.Label == "Skinned mesh:"));
+		Assert.True(Shows("EXIT"));
+		Pass(("Skinned mesh:", body.gameObject));
+		Pass(("Blink", 60f));
+		Assert.Equal(60f, body.GetBlendShapeWeight(1));
+	}
+
+	[Fact]
 	public void SavePoseWritesTheNamedOrDefaultPrefabOnOkAndNothingOnCancel()
 	{
 		Edit(Instance(Host.ImportHumanoid("Saver")), "Y UP");
