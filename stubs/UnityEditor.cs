@@ -4,6 +4,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Globalization;
 using System.Text;
 using StandIn;
 using UnityEngine;
@@ -129,7 +130,7 @@ namespace UnityEditor
 			text.Append($"{indent}{t.name} position {t.localPosition} scale {t.localScale}");
 			var skin = t.GetComponent<SkinnedMeshRenderer>();
 			if (skin && skin.sharedMesh)
-				text.Append(" blend shapes " + string.Join(", ", Enumerable.Range(0, skin.sharedMesh.blendShapeCount).Select(i => skin.GetBlendShapeWeight(i).ToString(System.Globalization.CultureInfo.InvariantCulture))));
+				text.Append(" blend shapes " + string.Join(", ", Enumerable.Range(0, skin.sharedMesh.blendShapeCount).Select(i => skin.GetBlendShapeWeight(i).ToString(CultureInfo.InvariantCulture))));
 			text.AppendLine();
 			foreach (var child in t.children)
 				Write(text, child, indent + "  ");
