@@ -2,7 +2,7 @@
 // opens the Humanoid Editor from its menu item and edits the character in the window.
 using System;
 using System.Collections.Generic;
-using System.Linq;
+using System.IO;
 using HumanoidEditor;
 using StandIn;
 using UnityEditor;
@@ -83,7 +83,8 @@ static class Program
 		Host.Click("EXIT");
 		Step(hero, "Click EXIT");
 		Console.WriteLine($"Open windows: {Host.Windows.Count}");
-		Console.WriteLine("Saved prefab: src/HeroTall.prefab");
+		var saved = Path.Combine(Host.AssetFolder, "HeroTall.prefab");
+		Console.WriteLine($"Saved prefab: {saved}, {(File.Exists(saved) ? "written" : "missing")}");
 
 		Console.WriteLine("== A script edits the character Runner through HumanoidEditorRuntime");
 		var runner = Host.ImportHumanoid("Runner");

@@ -19,9 +19,7 @@ namespace UnityEditor
 		public MenuItemAttribute(string itemName) { menuItem = itemName; }
 	}
 
-	public class ScriptableObject : Object { }
-
-	public class EditorWindow : ScriptableObject
+	public class EditorWindow : Object
 	{
 		public Rect position;
 
