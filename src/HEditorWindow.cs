@@ -157,6 +157,8 @@ public class HEditorWindow : EditorWindow
 			setCustom = false;
 			setOri = false;
             yUp = false;
+            xUp = false;
+            zUp = false;
             GUI.Label(new Rect(5, 60, 300, 20), "Insert humanoid character here.", customSkin.GetStyle("CustomLabel"));
 			model = (GameObject)EditorGUI.ObjectField(new Rect(5, 100, 300, 20), "Prefab -------->", model, typeof(GameObject));
 			notifierString = "Please choose an active prefab that exists in the current scene.";
@@ -245,16 +247,23 @@ public class HEditorWindow : EditorWindow
             vertPos += vertOffset;
 
             GUI.Label(new Rect(5, 5, 300, 20), "CustomLeft", customSkin.GetStyle("CustomLabel"));
+            Transform oldCustom1 = custom1;
             custom1 = (Transform)EditorGUI.ObjectField(new Rect(5, vertPos, 300, 20), "Breast joint Left", custom1, typeof(Transform));
+            // A joint put into a field later takes its own position as its baseline.
+            if (custom1 && custom1 != oldCustom1)
+                breastPos = custom1.localPosition;
             vertPos += vertOffset;
 			EditorGUI.BeginDisabledGroup(!custom1);
             GUI.Label(new Rect(5, 5, 300, 20), "CustomRight", customSkin.GetStyle("CustomLabel"));
 
+            Transform oldCustom2 = custom2;
             custom2 = (Transform)EditorGUI.ObjectField(new Rect(5, vertPos, 300, 20), "Breast joint Right", custom2, typeof(Transform));
+            if (custom2 && custom2 != oldCustom2)
+                breastRPos = custom2.localPosition;
             vertPos += vertOffset;
 
          
-			// The custom joint baseline is captured only once the right joint is also assigned.
+			// The custom joints' baseline is captured together once the right joint is also assigned.
 			if (custom2) {
 				if (!setCustom) {
 					FindCustomJoints();
@@ -326,10 +335,11 @@ public class HEditorWindow : EditorWindow
 					if ((bool)bodySkin) {
 						bodySkinMesh = bodySkin.sharedMesh;
 					
-						// The weight array starts at zero and is written back to the renderer on every
-						// draw. Opening a mesh here therefore sets all of its blend shape weights to
-						// 0.
+						// The weight array starts from the renderer's weights and is written back to it
+						// on every draw.
 						shape = new float[bodySkinMesh.blendShapeCount];
+						for (int i = 0; i < shape.Length; i++)
+							shape[i] = bodySkin.GetBlendShapeWeight(i);
 					}
 				}
 
@@ -370,6 +380,8 @@ public class HEditorWindow : EditorWindow
 
 						// shape2 is allocated only when a SkinnedMeshRenderer is found.
 						shape2 = new float[bodySkinMesh2.blendShapeCount];
+						for (int i = 0; i < shape2.Length; i++)
+							shape2[i] = bodySkin2.GetBlendShapeWeight(i);
 					}
 
 				}
@@ -403,6 +415,8 @@ public class HEditorWindow : EditorWindow
 						bodySkinMesh3 = bodySkin3.sharedMesh;
 
 						shape3 = new float[bodySkinMesh3.blendShapeCount];
+						for (int i = 0; i < shape3.Length; i++)
+							shape3[i] = bodySkin3.GetBlendShapeWeight(i);
 					}
 
 				}
@@ -535,7 +549,8 @@ public class HEditorWindow : EditorWindow
 	/// <summary>
 	/// The joints' current rotation and local position are captured once, as the baseline for the
 	/// shift sliders. setCustom stops this from being repeated, so later slider moves never
-	/// compound. Startup clears the flag, and that is what allows a fresh capture.
+	/// compound. Startup clears the flag, and that is what allows a fresh capture. A joint put into
+	/// its field afterwards takes its own position as its baseline in OnGUI.
 	/// </summary>
 	public void FindCustomJoints() {
 		setCustom = true;
@@ -564,8 +579,8 @@ public class HEditorWindow : EditorWindow
 			modelScaleVector = new Vector3(modelScale, modelScale, modelScale);
 			root.localScale = modelScaleVector;
 
-            // set height
-            model.transform.localPosition = new Vector3(0, heightOffset, 0);
+            // set height, keeping the model's x and z
+            model.transform.localPosition = new Vector3(model.transform.localPosition.x, heightOffset, model.transform.localPosition.z);
             head.localScale = new Vector3(headScale, headScale, headScale);
 
             // The three orientation branches differ only in which local axis counts as "along the
@@ -574,21 +589,25 @@ public class HEditorWindow : EditorWindow
             // to z and x. Only one flag is set per model, because each orientation button sets
             // just its own flag and Startup clears all three.
             if (yUp) {
-				armL.localScale = new Vector3(armScale, armScale, armScale);
-				armR.localScale = new Vector3(armScale, armScale, armScale);
+				if (armL)
+					armL.localScale = new Vector3(armScale, armScale, armScale);
+				if (armR)
+					armR.localScale = new Vector3(armScale, armScale, armScale);
 				handL.localScale = new Vector3(handScale, handScale, handScale);
 				handR.localScale = new Vector3(handScale, handScale, handScale);
                 footL.localScale = new Vector3(footScale, 1f, footScale);
                 footR.localScale = new Vector3(footScale, 1f, footScale);
                 thighL.localScale = new Vector3(thighsScale, legsLength, thighsScale);
                 thighR.localScale = new Vector3(thighsScale, legsLength, thighsScale);
-				// The jaw is optional, so its scale is applied only when the rig maps one.
+				// The shoulders and the jaw are optional, so their scale is applied only when the rig maps them.
 				if (jaw)
 					jaw.localScale = new Vector3(1, 1, overBite);
 			}
 			if (zUp) {
-				armL.localScale = new Vector3(armScale, armScale, armScale);
-				armR.localScale = new Vector3(armScale, armScale, armScale);
+				if (armL)
+					armL.localScale = new Vector3(armScale, armScale, armScale);
+				if (armR)
+					armR.localScale = new Vector3(armScale, armScale, armScale);
 				handL.localScale = new Vector3(handScale, handScale, handScale);
 				handR.localScale = new Vector3(handScale, handScale, handScale);
                 footL.localScale = new Vector3(footScale, footScale, 1f);
@@ -599,8 +618,10 @@ public class HEditorWindow : EditorWindow
 					jaw.localScale = new Vector3(1, 1, overBite);
 			}
 			if (xUp) {
-				armL.localScale = new Vector3(armScale, armScale, armScale);
-				armR.localScale = new Vector3(armScale, armScale, armScale);
+				if (armL)
+					armL.localScale = new Vector3(armScale, armScale, armScale);
+				if (armR)
+					armR.localScale = new Vector3(armScale, armScale, armScale);
 				handL.localScale = new Vector3(handScale, handScale, handScale);
 				handR.localScale = new Vector3(handScale, handScale, handScale);
                 footL.localScale = new Vector3(1f, footScale, footScale);
@@ -612,18 +633,19 @@ public class HEditorWindow : EditorWindow
 			}
 
 			if (eye) {
-				// The right eye is scaled only when the left eye exists.
-				eyeR.localScale = new Vector3 (eyesScale, eyesScale, eyesScale);
+				// The right eye is scaled only when the left eye exists, and the rig maps it too.
+				if (eyeR)
+					eyeR.localScale = new Vector3 (eyesScale, eyesScale, eyesScale);
 				eye.localScale = new Vector3 (eyesScale, eyesScale, eyesScale);
 
 			}
-			if (setCustom) {
+			if (setCustom && custom1 && custom2) {
 				
 				custom1.localScale = new Vector3(breastScaleX, breastScaleY, breastScaleZ);
 				custom2.localScale = new Vector3(breastScaleX, breastScaleY, breastScaleZ);
 				// Shift X and Shift Y are subtracted and Shift Z is added. This is applied
 				// identically to both joints, in each joint's own local space, from the position
-				// captured in FindCustomJoints. For example, breastX = 0.1 with a stored x of 0.5
+				// captured for it. For example, breastX = 0.1 with a stored x of 0.5
 				// gives a local x of 0.4.
 				custom2.localPosition = new Vector3(breastX * -1 + breastRPos.x, breastHeight * -1 + breastRPos.y, breastDepth +  breastRPos.z);
 

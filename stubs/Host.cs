@@ -98,11 +98,19 @@ namespace StandIn
 
 		static string Show(object value) => value is Object o ? o.name : value is float f ? f.ToString("0.###", CultureInfo.InvariantCulture) : value?.ToString() ?? "None";
 
+		// The user deletes the object, and all under it, from the scene.
+		public static void Delete(GameObject gameObject)
+		{
+			foreach (var t in gameObject.GetComponentsInChildren<Transform>())
+				t.gameObject.destroyed = true;
+		}
+
 		public static Transform Find(GameObject model, string name) => model.GetComponentsInChildren<Transform>().First(t => t.name == name);
 
 		// Imports a humanoid character into the scene, as the editor does with a model file: a root with
 		// an Animator that maps the humanoid bones, an armature, and a "Body" with two blend shapes.
-		public static GameObject ImportHumanoid(string name, bool face = true, string hipsName = "Hips", bool armature = true)
+		// Without shoulders, the rig has clavicles that the Animator leaves unmapped.
+		public static GameObject ImportHumanoid(string name, bool face = true, string hipsName = "Hips", bool armature = true, bool shoulders = true)
 		{
 			var model = new GameObject(name);
 			var animator = model.AddComponent<Animator>();
@@ -124,8 +132,9 @@ namespace StandIn
 				Bone(head, "LeftEye", 0.03f, 0.07f);
 				Bone(head, "RightEye", -0.03f, 0.07f);
 			}
-			Bone(Bone(spine, "LeftShoulder", 0.15f, 0.4f), "LeftHand", 0.5f, 0);
-			Bone(Bone(spine, "RightShoulder", -0.15f, 0.4f), "RightHand", -0.5f, 0);
+			string shoulder = shoulders ? "Shoulder" : "Clavicle";
+			Bone(Bone(spine, "Left" + shoulder, 0.15f, 0.4f), "LeftHand", 0.5f, 0);
+			Bone(Bone(spine, "Right" + shoulder, -0.15f, 0.4f), "RightHand", -0.5f, 0);
 			Bone(spine, "Breast_L", 0.1f, 0.3f);
 			Bone(spine, "Breast_R", -0.1f, 0.3f);
 			Bone(hips, "Tail", 0, -0.1f);

@@ -33,8 +33,10 @@ namespace UnityEngine
 	public class Object
 	{
 		public virtual string name { get; set; }
-		// As in Unity, an Object tests false when it is null.
-		public static implicit operator bool(Object o) => !ReferenceEquals(o, null);
+		// Set when the user deletes the object from the scene (see Host.Delete).
+		internal bool destroyed;
+		// As in Unity, an Object tests false when it is null or destroyed.
+		public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 	}
 
 	public class Component : Object

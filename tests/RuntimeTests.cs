@@ -21,6 +21,7 @@ public class RuntimeTests
 	public void SettersReachTheBonesOnTheAxesOfEachOrientation()
 	{
 		var hero = Host.ImportHumanoid("Hero");
+		hero.transform.localPosition = new Vector3(3, 0, 2);
 		Transform thigh = Host.Find(hero, "LeftUpperLeg"), foot = Host.Find(hero, "RightFoot");
 		HumanoidEditorRuntime.SetCharacter(hero, 2);
 		HumanoidEditorRuntime.SetThighsSize(0.7f);
@@ -28,7 +29,7 @@ public class RuntimeTests
 		HumanoidEditorRuntime.SetHeight(1.5f);
 		Assert.Equal(new Vector3(1.5f, 1.5f, 1.5f), Host.Find(hero, "Armature").localScale);
 		HumanoidEditorRuntime.SetHeightOffset(0.2f);
-		Assert.Equal(new Vector3(0, 0.2f, 0), hero.transform.localPosition);
+		Assert.Equal(new Vector3(3, 0.2f, 2), hero.transform.localPosition);
 		HumanoidEditorRuntime.SetHeadSize(1.2f);
 		HumanoidEditorRuntime.SetArmsSize(0.9f);
 		HumanoidEditorRuntime.SetHandsSize(0.8f);
@@ -73,11 +74,13 @@ public class RuntimeTests
 	}
 
 	[Fact]
-	public void ARigWhoseHipsSitDirectlyUnderTheModelRootScalesTheModel()
+	public void ARigWhoseHipsSitDirectlyUnderTheModelRootScalesTheModelAndOneWithoutShouldersKeepsItsArms()
 	{
-		var hero = Host.ImportHumanoid("Hero", armature: false);
+		var hero = Host.ImportHumanoid("Hero", armature: false, shoulders: false);
 		HumanoidEditorRuntime.SetCharacter(hero, 2);
 		HumanoidEditorRuntime.SetHeight(1.5f);
 		Assert.Equal(new Vector3(1.5f, 1.5f, 1.5f), hero.transform.localScale);
+		HumanoidEditorRuntime.SetArmsSize(0.9f);
+		Assert.Equal(new Vector3(1, 1, 1), Host.Find(hero, "LeftClavicle").localScale);
 	}
 }

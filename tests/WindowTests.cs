@@ -99,12 +99,14 @@ public class WindowTests
 	[InlineData("Z UP", 2)]
 	public void AttributeSlidersReachTheBonesOnAnInspectorTick(string orientation, int axis)
 	{
-		var hero = Edit(Instance(Host.ImportHumanoid("Hero")), orientation);
+		var hero = Host.ImportHumanoid("Hero");
+		hero.transform.localPosition = new Vector3(3, 0, 2);
+		Edit(Instance(hero), orientation);
 		Pass(("Height (", 1.5f), ("Height offset", 0.2f), ("Head size", 1.2f), ("Eyes size", 1.1f), ("Over/underbite", 1.3f),
 			("Arm size", 0.9f), ("Hands size", 0.8f), ("Thighs size", 0.7f), ("Legs length", 1.4f), ("Feet size", 0.6f));
 		Host.Send("OnInspectorUpdate");
 		Assert.Equal(Along(0, 1.5f, 1.5f), Host.Find(hero, "Armature").localScale);
-		Assert.Equal(new Vector3(0, 0.2f, 0), hero.transform.localPosition);
+		Assert.Equal(new Vector3(3, 0.2f, 2), hero.transform.localPosition);
 		Assert.Equal(Along(0, 1.2f, 1.2f), Host.Find(hero, "Head").localScale);
 		Assert.Equal(Along(0, 1.1f, 1.1f), Host.Find(hero, "RightEye").localScale);
 		Assert.Equal(Along(axis == 0 ? 0 : 2, 1.3f, 1), Host.Find(hero, "Jaw").localScale);
@@ -115,16 +117,31 @@ public class WindowTests
 	}
 
 	[Fact]
-	public void EyesAndJawSlidersAreDisabledWhereTheRigLacksThem()
+	public void EyesAndJawSlidersAreDisabledAndOtherSlidersStillWorkWhereTheRigLacksThemOrItsShoulders()
 	{
-		Edit(Instance(Host.ImportHumanoid("Hero", face: false)), "Y UP");
-		Pass(("Eyes size", 2f), ("Over/underbite", 1.5f));
+		var hero = Edit(Instance(Host.ImportHumanoid("Hero", face: false, shoulders: false)), "Y UP");
+		Pass(("Eyes size", 2f), ("Over/underbite", 1.5f), ("Arm size", 0.9f), ("Feet size", 0.6f));
 		Assert.All(Host.Drawn.Where(c => c.Label == "Eyes size" || c.Label == "Over/underbite"), c => Assert.True(c.Disabled && (float)c.Value == 1));
 		Host.Send("OnInspectorUpdate");
+		Assert.Equal(new Vector3(0.6f, 1, 0.6f), Host.Find(hero, "LeftFoot").localScale);
 	}
 
 	[Fact]
-	public void PairedJointsTakeSizeAndShiftFromTheirCapturedPositions()
+	public void ANewModelAfterTheLastWasDeletedTakesOnlyItsOwnOrientation()
+	{
+		var first = Edit(Instance(Host.ImportHumanoid("First")), "X UP");
+		Host.Delete(first);
+		Pass();
+		var hero = Instance(Host.ImportHumanoid("Hero"));
+		Pass(("Prefab -------->", hero));
+		Pass(("Z UP", true));
+		Pass(("Legs length", 1.4f));
+		Host.Send("OnInspectorUpdate");
+		Assert.Equal(Along(2, 1.4f, 1), Host.Find(hero, "LeftUpperLeg").localScale);
+	}
+
+	[Fact]
+	public void PairedJointsTakeSizeAndShiftFromTheirCapturedPositionsAndAnEmptiedFieldStopsThem()
 	{
 		var hero = Edit(Instance(Host.ImportHumanoid("Hero")), "Y UP");
 		Transform left = Host.Find(hero, "Breast_L"), right = Host.Find(hero, "Breast_R");
@@ -134,6 +151,13 @@ public class WindowTests
 		Assert.Equal(new Vector3(2, 1, 1), right.localScale);
 		Assert.Equal(new Vector3(0.1f - 0.02f, 0.3f - 0.1f, 0.05f), left.localPosition);
 		Assert.Equal(new Vector3(-0.1f - 0.02f, 0.3f - 0.1f, 0.05f), right.localPosition);
+		var tail = Host.Find(hero, "Tail");
+		Pass(("Breast joint Left", tail));
+		Host.Send("OnInspectorUpdate");
+		Assert.Equal(new Vector3(0 - 0.02f, -0.1f - 0.1f, 0.05f), tail.localPosition);
+		Assert.Equal(new Vector3(-0.1f - 0.02f, 0.3f - 0.1f, 0.05f), right.localPosition);
+		Pass(("Breast joint Left", null));
+		Host.Send("OnInspectorUpdate");
 	}
 
 	[Fact]
@@ -148,12 +172,14 @@ public class WindowTests
 	}
 
 	[Fact]
-	public void BlendShapeSlidersReachTheRendererAndAMeshWithNoneIsRefused()
+	public void BlendShapeSlidersStartAtTheRenderersWeightsAndReachItAndAMeshWithNoneIsRefused()
 	{
 		var body = Host.Find(Edit(Instance(Host.ImportHumanoid("Hero")), "Y UP"), "Body").GetComponent<SkinnedMeshRenderer>();
+		body.SetBlendShapeWeight(1, 30);
 		Pass(("Skinned mesh:", body.gameObject));
 		Pass(("Smile", 40f));
 		Assert.Equal(40f, body.GetBlendShapeWeight(0));
+		Assert.Equal(30f, body.GetBlendShapeWeight(1));
 		var cap = new GameObject("Cap");
 		cap.AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
 		Pass(("Skinned mesh:", cap));

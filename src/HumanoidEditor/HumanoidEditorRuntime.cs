@@ -48,6 +48,8 @@ namespace HumanoidEditor
 		public static void FindJoints()
 		{
 			findingJoints = true;
+			// A rejected model leaves no bones of the previous one behind.
+			root = spine1 = head = thighL = thighR = eye = eyeR = jaw = handL = handR = armL = armR = footL = footR = null;
 			modelAnim = model.GetComponentInChildren<Animator>();
 			try
 			{
@@ -118,13 +120,16 @@ namespace HumanoidEditor
 		}
 		public static void SetHeightOffset(float heightOffset)
 		{
-			// X and Z are forced to 0, so any horizontal placement of the model is discarded.
-			model.transform.localPosition = new Vector3(0, heightOffset, 0);
+			// X and Z keep the model's horizontal placement.
+			model.transform.localPosition = new Vector3(model.transform.localPosition.x, heightOffset, model.transform.localPosition.z);
 		}
 		public static void SetArmsSize(float armScale)
 		{
-			armL.localScale = new Vector3(armScale, armScale, armScale);
-			armR.localScale = new Vector3(armScale, armScale, armScale);
+			// The shoulders are optional, so each is scaled only when the rig maps it.
+			if (armL)
+				armL.localScale = new Vector3(armScale, armScale, armScale);
+			if (armR)
+				armR.localScale = new Vector3(armScale, armScale, armScale);
 		}
 		public static void SetHandsSize(float handScale)
 		{
