@@ -332,7 +332,7 @@ public class HEditorWindow : EditorWindow
 				if (!bodySkin) {
 
 					bodySkin = bodyMesh.GetComponent<SkinnedMeshRenderer>();
-					if ((bool)bodySkin) {
+					if (bodySkin) {
 						bodySkinMesh = bodySkin.sharedMesh;
 					
 						// The weight array starts from the renderer's weights and is written back to it
@@ -345,7 +345,7 @@ public class HEditorWindow : EditorWindow
 
 				// A mesh with no blend shapes clears both fields. The object field then shows
 				// again, this time with the "none found" message.
-				if ((bool)bodySkin && (shape.Length > 0)) {
+				if (bodySkin && (shape.Length > 0)) {
 					for (int i = 0; i < bodySkinMesh.blendShapeCount; i++) {
 						string shapeName = bodySkinMesh.GetBlendShapeName(i);
 						shape[i] = EditorGUI.Slider(new Rect(5, vertPos, 300, 20), shapeName, shape[i], 0f, 100f);
@@ -375,7 +375,7 @@ public class HEditorWindow : EditorWindow
 				if (!bodySkin2) {
 
 					bodySkin2 = bodyMesh2.GetComponent<SkinnedMeshRenderer>();
-					if ((bool)bodySkin2) {
+					if (bodySkin2) {
 						bodySkinMesh2 = bodySkin2.sharedMesh;
 
 						// shape2 is allocated only when a SkinnedMeshRenderer is found.
@@ -386,7 +386,7 @@ public class HEditorWindow : EditorWindow
 
 				}
 
-				if ((bool)bodySkin2 && (shape2.Length > 0)) {
+				if (bodySkin2 && (shape2.Length > 0)) {
 					for (int i = 0; i < bodySkinMesh2.blendShapeCount; i++) {
 						string shapeName2 = bodySkinMesh2.GetBlendShapeName(i);
 						shape2[i] = EditorGUI.Slider(new Rect(5, vertPos, 300, 20), shapeName2, shape2[i], 0f, 100f);
@@ -411,7 +411,7 @@ public class HEditorWindow : EditorWindow
 				if (!bodySkin3) {
 
 					bodySkin3 = bodyMesh3.GetComponent<SkinnedMeshRenderer>();
-					if ((bool)bodySkin3) {
+					if (bodySkin3) {
 						bodySkinMesh3 = bodySkin3.sharedMesh;
 
 						shape3 = new float[bodySkinMesh3.blendShapeCount];
@@ -422,7 +422,7 @@ public class HEditorWindow : EditorWindow
 				}
 
 
-				if ((bool)bodySkin3 && (shape3.Length > 0)) {
+				if (bodySkin3 && (shape3.Length > 0)) {
 					for (int i = 0; i < bodySkinMesh3.blendShapeCount; i++) {
 						string shapeName3 = bodySkinMesh3.GetBlendShapeName(i);
 						shape3[i] = EditorGUI.Slider(new Rect(5, vertPos, 300, 20), shapeName3, shape3[i], 0f, 100f);
