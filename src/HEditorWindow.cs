@@ -219,7 +219,7 @@ public class HEditorWindow : EditorWindow
             GUI.Label(new Rect(5, vertPos, 300, 20), "Character Attributes", customSkin.GetStyle("CustomLabel"));
             vertPos += vertOffset;
             // One unit of scale is shown as 1.74 m. For example, modelScale 1.2 is labelled 2.09m.
-            modelScale = EditorGUI.Slider(new Rect(5, vertPos, 300, 20), "Height (" + (((modelScale * 1.74)).ToString("F2")) + "m)", modelScale, 0f, 2);
+            modelScale = EditorGUI.Slider(new Rect(5, vertPos, 300, 20), "Height (" + (modelScale * 1.74).ToString("F2") + "m)", modelScale, 0f, 2);
             vertPos += vertOffset;
             heightOffset = EditorGUI.Slider(new Rect(5, vertPos, 300, 20), "Height offset" , heightOffset, -2f, 2);
             vertPos += vertOffset;
