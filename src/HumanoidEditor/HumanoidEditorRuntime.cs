@@ -200,10 +200,10 @@ namespace HumanoidEditor
 
 
 		}
-		public static void SetOverbite(float footScale)
+		public static void SetOverbite(float overBite)
 		{
 			// Only local Z is scaled, whatever ori is.
-			jaw.localScale = new Vector3(1, 1, footScale);
+			jaw.localScale = new Vector3(1, 1, overBite);
 		}
 		public static void SetEyesSize(float eyesScale)
 		{
